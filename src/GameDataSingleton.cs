@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Lazily created holder for progress that must survive scene loads; its fields start false or zero
+/// until set.
+/// </summary>
+public class GameDataSingleton : MonoBehaviour {
+
+    // singleton
+    private static GameDataSingleton instance;
+    public static GameDataSingleton Instance {
+        get
+        {
+            if (instance == null) {
+                GameObject prefab = new GameObject();
+                instance = prefab.AddComponent<GameDataSingleton>();
+
+                DontDestroyOnLoad(prefab);
+                
+            }
+            return instance;
+        }
+
+    }
+
+    // masks collected
+    public bool RavenMaskCollected;
+    public bool WolfMaskCollected;
+    // checkpoints
+    public int currentSceneCheckPointID;
+    // feathers collected overall
+    public int numFeathersCollected;
+    public float TotalEnergyBoosted;
+}
