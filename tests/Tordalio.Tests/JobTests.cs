@@ -330,7 +330,8 @@ namespace Tordalio.Tests
             Hold(20, W);
             Assert.False(player.control);
             Assert.Equal(Player.PlayerForm.Human, player.currentPlayerForm);
-            Assert.True(Find<YetiCam>().useLookTarget);
+            Transform camera = Camera.main.transform;
+            Assert.True((camera.forward - (totem.transform.position - camera.position).normalized).sqrMagnitude < 1e-4f);
             Assert.True(totem.effect.activeSelf);
             Assert.Equal(WhiteOutUI.StormMode.Change, Find<WhiteOutUI>().currentStormMode);
 
