@@ -278,7 +278,7 @@ namespace Tordalio.Tests
             Hold(60);
             Assert.False(panel.GetBool("SignPost"));
 
-            Player raven = Load("GameScene", raven: true);
+            Load("GameScene", raven: true);
             Hold(1, Alpha2);
             Hold(59, W);
             Hold(30);
