@@ -25,7 +25,7 @@ namespace Tordalio.Example
             switch (name)
             {
                 case "Title":
-                    Sound();
+                    SoundToggle();
                     ToggleSound = New("Title").AddComponent<TitleScene>().ToggleSound;
                     break;
                 case "GameScene":
@@ -95,10 +95,10 @@ namespace Tordalio.Example
             GameObject whiteOut = New("WhiteOut");
             whiteOut.AddComponent<Image>().color = new Color(1, 1, 1, 0);
             whiteOut.AddComponent<WhiteOutUI>();
-            Sound();
+            SoundToggle();
         }
 
-        static void Sound()
+        static void SoundToggle()
         {
             New("SoundToggle").AddComponent<Toggle>();
         }
