@@ -111,8 +111,9 @@ namespace Tordalio.Example
 
         static string Panel<T>(string parameter) where T : Component
         {
-            return Screen<T>().GetBool(parameter)
-                ? Object.FindObjectOfType<T>().transform.Find("Text").GetComponent<Text>().text
+            Transform panel = Object.FindObjectOfType<T>().transform;
+            return panel.parent.GetComponent<Animator>().GetBool(parameter)
+                ? panel.Find("Text").GetComponent<Text>().text
                 : "hidden";
         }
 
