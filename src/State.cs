@@ -16,7 +16,7 @@ namespace Tordalio
 
         public event CurrentState currentState;
 
-        protected int currentStateID;
+        protected int currentStateID = StateNull;
         protected int previousStateID;
 
         protected bool _bLogStates = false;

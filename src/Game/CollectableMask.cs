@@ -46,11 +46,11 @@ namespace Tordalio.Game {
         }
 
         /// <summary>
-        /// Any collider marks this instance collected and hides the mask; only a collider named
-        /// Player records it in the game data.
+        /// Only a collider named Player collects the mask: it is hidden and recorded in the game
+        /// data.
         /// </summary>
         private void OnTriggerEnter(Collider col) {
-            if (collected) {
+            if (collected || col.gameObject.name != "Player") {
                 return;
             }
             collected = true;

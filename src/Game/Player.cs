@@ -203,8 +203,8 @@ namespace Tordalio.Game
 
         private void PollInput()
         {
-            // Returns before the reset, so the previous direction and flags stay in effect while
-            // dead or without control.
+            // Returns before the reset, so the previous direction and flags stay in effect without
+            // control; death clears the direction.
             if (!alive || !control) return;
 
             // Reset values
@@ -593,8 +593,10 @@ namespace Tordalio.Game
 
         public void KillPlayer(DeathReason reason)
         {
-            // Stops input polling. Each call dispatches OnDeath again.
+            // Stops input polling and clears the held direction. Each call dispatches OnDeath again.
             alive = false;
+            dirX = 0;
+            dirZ = 0;
 
             switch (reason)
             {

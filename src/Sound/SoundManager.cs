@@ -86,7 +86,7 @@ namespace Tordalio.Sound {
         }
         /// <summary>
         /// Works on the singleton's fields whichever instance it is called on, and remembers the ID
-        /// so Muted can restart it later.
+        /// so Muted can restart it later; while muted it only remembers the ID.
         /// </summary>
         public void PlayMusic(int musicID) {
 
@@ -107,6 +107,9 @@ namespace Tordalio.Sound {
             // Stored even when the ID fell through to the default path, e.g. ID 0 keeps the Level1
             // clip.
             _currentMusic = musicID;
+            if (_instance.Muted) {
+                return;
+            }
             //check if the music exists already
             if (_instance._musicSource == null) {
                 Debug.Log("Create a music source");

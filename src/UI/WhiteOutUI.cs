@@ -65,7 +65,8 @@ namespace Tordalio.UI
                     whiteOutPercent += Time.deltaTime * dir;
                     if (whiteOutPercent >= 1.0f)
                     {
-                        // Past full white, the level heads back down at the same rate.
+                        // Capped at full white, the level then heads back down at the same rate.
+                        whiteOutPercent = 1.0f;
                         dir = -1.0f;
                         if (OnFullWhiteout != null)
                         {

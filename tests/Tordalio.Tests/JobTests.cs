@@ -48,6 +48,7 @@ namespace Tordalio.Tests
             SceneManager.LoadScene("GameScene3");
             Hold(2);
             Assert.True(Find<Toggle>().isOn);
+            Assert.False(Music.isPlaying);
         }
 
         [Fact]
@@ -184,6 +185,11 @@ namespace Tordalio.Tests
         {
             Load("GameScene");
             CollectableMask mask = Find<CollectableMask>();
+            GameObject crate = new GameObject("Crate");
+            crate.AddComponent<CharacterController>();
+            crate.transform.position = mask.transform.position;
+            Hold(1);
+            crate.SetActive(false);
             Hold(150, W);
             Assert.True(GameDataSingleton.Instance.RavenMaskCollected);
             Assert.False(mask.transform.Find("Mask").gameObject.activeSelf);
