@@ -86,8 +86,9 @@ namespace UnityEngine
         static void Triggers()
         {
             var now = new HashSet<(Collider, Collider)>();
+            List<BoxCollider> triggers = Active<BoxCollider>().Where(b => b.isTrigger).ToList();
             foreach (CharacterController mover in Active<CharacterController>())
-                foreach (BoxCollider trigger in Active<BoxCollider>().Where(b => b.isTrigger))
+                foreach (BoxCollider trigger in triggers)
                 {
                     if (trigger.gameObject == mover.gameObject || !mover.Overlaps(trigger))
                         continue;

@@ -107,7 +107,8 @@ namespace UnityEngine
         {
             float[] origin = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] direction = { ray.direction.x, ray.direction.y, ray.direction.z };
-            float[] min = { box.Min.x, box.Min.y, box.Min.z }, max = { box.Max.x, box.Max.y, box.Max.z };
+            Vector3 low = box.Min, high = box.Max;
+            float[] min = { low.x, low.y, low.z }, max = { high.x, high.y, high.z };
             float near = 0, far = maxDistance;
             for (int i = 0; i < 3; i++)
             {
