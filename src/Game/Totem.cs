@@ -35,7 +35,7 @@ namespace Tordalio.Game
                 effect.SetActive(true);
 
                 WhiteOutUI w = FindObjectOfType<WhiteOutUI>();
-                w.ChangeStormInstensity(0);
+                w.ChangeStormIntensity(0);
 
                 YetiCam c = Camera.main.GetComponent<YetiCam>();
                 c.useLookTarget = true;

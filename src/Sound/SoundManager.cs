@@ -126,7 +126,7 @@ namespace Tordalio.Sound {
 
             // Clips are cached per ID, so switching back to an earlier track reuses the loaded
             // clip instead of loading it again.
-            if (!PlayMusicIfAvailiable(musicID)) {
+            if (!PlayMusicIfAvailable(musicID)) {
                 //no music clip of this kind found
                 AudioClip clip = Resources.Load(pathSoundName) as AudioClip;
 
@@ -143,8 +143,8 @@ namespace Tordalio.Sound {
             }
         }
 
-        // play music already being stored if availiable
-        private bool PlayMusicIfAvailiable(int key) {
+        // play music already being stored if available
+        private bool PlayMusicIfAvailable(int key) {
             // check if music already instantiated
             if (_musicLibrary.ContainsKey(key)) {
                 AudioClip clip;
@@ -166,7 +166,7 @@ namespace Tordalio.Sound {
                 return;
             }
             // check if sound is already available
-            if (!PlayIfAvailiable(sfxCode, volume) ) {
+            if (!PlayIfAvailable(sfxCode, volume) ) {
                 // if not, instantiate the sound
                 switch (sfxCode) {
                     //Button
@@ -213,7 +213,7 @@ namespace Tordalio.Sound {
         }
 
         // Play sound if id is already in library
-        private bool PlayIfAvailiable(int key, float vol = 1.0f) {
+        private bool PlayIfAvailable(int key, float vol = 1.0f) {
             if (_soundLibrary.ContainsKey(key)) {
                 AudioSource source;
                 _soundLibrary.TryGetValue(key, out source);

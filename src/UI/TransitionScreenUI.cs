@@ -11,7 +11,7 @@ namespace Tordalio.UI
         public delegate void SceneSwitchReadyEvent();
         public event SceneSwitchReadyEvent SceneSwitchReady;
 
-        private static string ANIM_SCEEN_ACTIVE = "SceneActive";
+        private static string ANIM_SCREEN_ACTIVE = "SceneActive";
         public float SwitchTime = 1;
 
         private Animator animator;
@@ -43,7 +43,7 @@ namespace Tordalio.UI
         {
             screenActive = value;
 
-            animator.SetBool(ANIM_SCEEN_ACTIVE, screenActive);
+            animator.SetBool(ANIM_SCREEN_ACTIVE, screenActive);
 
             if (screenActive == false)
             {

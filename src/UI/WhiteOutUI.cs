@@ -98,7 +98,7 @@ namespace Tordalio.UI
             currentStormMode = StormMode.WhiteOut;
         }
 
-        public void ChangeStormInstensity(float percent)
+        public void ChangeStormIntensity(float percent)
         {
             targetValue = percent;
             currentStormMode = StormMode.Change;
