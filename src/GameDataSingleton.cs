@@ -12,10 +12,10 @@ public class GameDataSingleton : MonoBehaviour {
         get
         {
             if (instance == null) {
-                GameObject prefab = new GameObject();
-                instance = prefab.AddComponent<GameDataSingleton>();
+                GameObject go = new GameObject();
+                instance = go.AddComponent<GameDataSingleton>();
 
-                DontDestroyOnLoad(prefab);
+                DontDestroyOnLoad(go);
                 
             }
             return instance;
