@@ -96,8 +96,7 @@ namespace Tordalio.Sound {
             }
             // string representation
             string pathSoundName = "Audio/Level1";
-            int musicIndex = musicID;
-            switch (musicIndex) {
+            switch (musicID) {
                 case MUSIC_LEVEL1: pathSoundName = "Audio/Level1"; break;
                 case MUSIC_LEVEL2: pathSoundName = "Audio/Level2"; break;
                 case MUSIC_LEVEL3: pathSoundName = "Audio/Level3"; break;

@@ -16,7 +16,7 @@ namespace Tordalio.UI
 
         void Awake()
         {
-            playerRef = FindObjectOfType<Player>().GetComponent<Player>();
+            playerRef = FindObjectOfType<Player>();
             image = GetComponent<UnityEngine.UI.Image>();
             startWidth = image.rectTransform.sizeDelta.x;
             sizeDelta = image.rectTransform.sizeDelta;
