@@ -541,7 +541,7 @@ namespace Tordalio.Game
                     ascending = true;
                     grounded = false;
                     SoundManager.Instance.PlaySFX((int)Sound.Clip.Flap, 1.0f);
-                    sfxTimer = Time.time + 0.75f;
+                    sfxTimer = Time.time + FlapFrequency;
                 }
                 else if (energy > RavenFlapCost)
                 {
