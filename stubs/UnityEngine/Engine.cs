@@ -30,7 +30,6 @@ namespace UnityEngine
         {
             Time.time = 0;
             Input.Hold(new KeyCode[0]);
-            Input.Hold(new KeyCode[0]);
             QuitRequested = false;
             SoundsPlayed.Clear();
             Load(scene);
